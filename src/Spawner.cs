@@ -143,6 +143,7 @@ namespace warMod
                 }
 
                 int obj = API.CreateObjectNoOffset(hash, position.X, position.Y, position.Z, true, true, false);
+                API.SetEntityHeading(obj, objheading);
                 API.PlaceObjectOnGroundProperly(obj);
 
                 API.SetModelAsNoLongerNeeded(hash);

@@ -7,6 +7,11 @@ namespace warMod
 {
     class PedController : BaseScript
     {
+        public PedController()
+        {
+            Tick += PedLoop;
+        }
+
         public async Task PedLoop()
         {
             int ped = -1;

@@ -18,7 +18,13 @@ namespace warMod
         }
 
         public static PlayerData playerData = new PlayerData();
-        public static Shops shops = new Shops();
+        public static Shops shops = new Shops()
+        {
+            Armories = new List<Vector3>(),
+            Barracks = new List<Vector3>(),
+            Garages = new List<Vector3>(),
+            Hangars = new List<Vector3>()
+        };
         public static Inventory inventory = new Inventory()
         {
             armours = new List<Armour>(),

@@ -23,6 +23,7 @@ namespace warMod
             else
             {
                 int hp = health + HealingAmount;
+                HealingAmount = 0;
                 API.SetEntityHealth(player, hp);
             }
         }
