@@ -8,7 +8,7 @@ namespace CitizenFX.Core.Native
     {
         static Sim W => Sim.Instance;
 
-        static Entity Spawn(string kind, uint model, float x, float y, float z, float heading)
+        internal static Entity Spawn(string kind, uint model, float x, float y, float z, float heading)
         {
             var entity = W.Create(kind, model, new Vector3(x, y, z), heading);
             W.Print($"Create{kind} {W.Name(model)} at {entity.Position} heading {heading} -> {entity.Handle}");

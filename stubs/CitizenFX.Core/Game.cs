@@ -84,8 +84,7 @@ namespace CitizenFX.Core
     {
         public static Task<Ped> CreatePed(PedHash model, Vector3 position, float heading = 0f)
         {
-            var ped = Sim.Instance.Create("Ped", (uint)model, position, heading);
-            Sim.Instance.Print($"CreatePed {model} at {position} -> {ped.Handle}");
+            var ped = API.Spawn("Ped", (uint)model, position.X, position.Y, position.Z, heading);
             return Task.FromResult(new Ped(ped.Handle));
         }
     }
