@@ -12,6 +12,13 @@ namespace warMod
 
             if (toVehicle)
             {
+                // Request the ped model and wait until it is loaded
+                API.RequestModel((uint)hash);
+                while (!API.HasModelLoaded((uint)hash))
+                {
+                    await Delay(1);
+                }
+
                 ped = API.CreatePedInsideVehicle(vehicle, 4, (uint)hash, seat, true, true);
             }
             else

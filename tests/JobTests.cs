@@ -47,9 +47,10 @@ public class JobTests
     public void MenuKeyInGameGivesThePageTheFocusAndOpensItThenTakesTheFocusBack()
     {
         Nui("close");
-        host.Key(244);
+        int before = World.Log.Count;
+        host.Key(244, 300); // held for a few frames, as a player does
         Assert.True(World.NuiFocus);
-        Assert.True(Sent("open"));
+        Assert.Single(World.Log.Skip(before), line => line == "SendNuiMessage {\"action\":\"open\"}");
         host.Key(244);
         Assert.False(World.NuiFocus);
     }

@@ -61,6 +61,7 @@ namespace CitizenFX.Core.Native
         public static int CreatePedInsideVehicle(int vehicle, int pedType, uint modelHash, int seat, bool isNetwork, bool bScriptHostPed)
         {
             var car = W.Get(vehicle);
+            if (!W.Loaded.Contains(modelHash)) return 0;
             return Spawn("Ped", modelHash, car.Position.X, car.Position.Y, car.Position.Z, car.Heading).Handle;
         }
 
@@ -145,7 +146,7 @@ namespace CitizenFX.Core.Native
 
         public static void SetFollowPedCamViewMode(int viewMode) => W.Set(ref W.CamViewMode, viewMode, $"SetFollowPedCamViewMode {viewMode}");
 
-        public static bool IsControlPressed(int inputGroup, int control) => W.Pressed.Contains(control);
+        public static bool IsControlJustPressed(int inputGroup, int control) => W.Pressed.TryGetValue(control, out var down) && down == W.Now;
 
         public static bool IsNightvisionActive() => W.NightVision;
 

@@ -29,7 +29,8 @@ namespace CitizenFX.Core
         public readonly Dictionary<uint, string> Names = new();
         public readonly HashSet<uint> Loaded = new();
         public readonly HashSet<string> NuiCallbacks = new();
-        public readonly HashSet<int> Pressed = new();
+        // Each control held down, with the game time of the frame it went down in.
+        public readonly Dictionary<int, long> Pressed = new();
         public readonly Dictionary<string, object> Exports = new();
         public readonly List<string> Log = new();
         public Action<string, object[]> ToServer = (eventName, args) => { };

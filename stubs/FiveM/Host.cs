@@ -52,10 +52,11 @@ namespace FiveM
             for (long end = world.Now + ms; world.Now < end;) Frame();
         }
 
-        public void Key(int control)
+        // The player holds a control down for ms of game time, one frame at the least.
+        public void Key(int control, int ms = FrameMs)
         {
-            world.Pressed.Add(control);
-            Frame();
+            world.Pressed[control] = world.Now + FrameMs;
+            Wait(ms);
             world.Pressed.Remove(control);
         }
 

@@ -18,7 +18,7 @@ for (string line; (line = Console.ReadLine()) != null;)
                 Console.WriteLine($"reply: {host.Nui("getItemInfo", JsonSerializer.Serialize(new { itemId = words[1] }))}");
                 break;
             case "key":
-                host.Key(int.Parse(words[1]));
+                host.Key(int.Parse(words[1]), words.Length > 2 ? int.Parse(words[2]) : Host.FrameMs);
                 break;
             case "hurt":
                 host.Hurt(int.Parse(words[1]), words.Length > 2 ? int.Parse(words[2]) : Sim.Instance.PlayerPed);
@@ -30,7 +30,7 @@ for (string line; (line = Console.ReadLine()) != null;)
                 host.Wait(int.Parse(words[1]));
                 break;
             default:
-                Console.WriteLine("commands: nui <itemId> | key <control> | hurt <amount> [handle] | ped | wait <ms>");
+                Console.WriteLine("commands: nui <itemId> | key <control> [ms] | hurt <amount> [handle] | ped | wait <ms>");
                 continue;
         }
         host.Frame();

@@ -52,7 +52,7 @@ namespace warMod
         public async Task OnTick()
         {
             #region NUI
-            if (IsControlPressed(1, 244)) // M button
+            if (IsControlJustPressed(1, 244)) // M button
             {
                 if (!IsNuiFocused())
                 {
