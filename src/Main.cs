@@ -109,15 +109,14 @@ namespace warMod
             Random random = new Random();
             int randomX = random.Next(-5, 5);
             int randomY = random.Next(-5, 5);
-            int randomZ = 0;
-            dynamic myDynamicObject = new ExpandoObject();
-            myDynamicObject.x = lobbyPosition.X + randomX;
-            myDynamicObject.y = lobbyPosition.Y + randomY;
-            myDynamicObject.z = lobbyPosition.Z;
-            myDynamicObject.heading = randomZ;
-            if (model != "")myDynamicObject.model = model;
-            else myDynamicObject.model = "u_m_y_prisoner_01";
-            return myDynamicObject;
+            dynamic spawn = new ExpandoObject();
+            spawn.x = lobbyPosition.X + randomX;
+            spawn.y = lobbyPosition.Y + randomY;
+            spawn.z = lobbyPosition.Z;
+            spawn.heading = 0;
+            if (model != "") spawn.model = model;
+            else spawn.model = "u_m_y_prisoner_01";
+            return spawn;
         }
 
         [EventHandler("Client:SetRole")]

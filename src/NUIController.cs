@@ -16,11 +16,8 @@ namespace warMod
         public CallbackDelegate ItemInfo(IDictionary<string,object> data, CallbackDelegate result)
         {
             API.SetNuiFocus(false, false);
-            if (data.TryGetValue("itemId",out object message))
-            {
-            }
-            string mes = ParseNuiMessage(message);
-            result(mes);
+            data.TryGetValue("itemId", out object message);
+            result(ParseNuiMessage(message));
             return result;
         }
         public void RegisterNUICallback(string cbName, Func<IDictionary<string,object>,CallbackDelegate,CallbackDelegate> callback)
@@ -28,7 +25,7 @@ namespace warMod
             API.RegisterNuiCallbackType(cbName);
             EventHandlers["__cfx_nui:" + cbName] += new Action<ExpandoObject, CallbackDelegate>((body, resultCallback) =>
             {
-                CallbackDelegate result = callback(body, resultCallback);
+                callback(body, resultCallback);
             });
         }
         public string ParseNuiMessage(dynamic message)
@@ -37,8 +34,7 @@ namespace warMod
             string[] data = message.Split(':');
             if (data[0] == "unit")
             {
-                int team = Convert.ToInt32(data[1]);
-                Main.playerData.Team = team;
+                Main.playerData.Team = Convert.ToInt32(data[1]);
                 switch (Convert.ToInt32(data[2]))
                 {
                     case 1:
@@ -170,30 +166,30 @@ namespace warMod
             }
             else if (data[0] == "vehicle")
             {
-                int vehicleType = Convert.ToInt32(data[2]);
+                int vehicleIndex = Convert.ToInt32(data[2]);
                 int ped = API.GetPlayerPed(-1);
                 Vector3 pos = API.GetEntityCoords(ped, false) + Game.PlayerPed.ForwardVector * 5;
 
-                string type = "";
+                string model = "";
                 switch (Convert.ToInt32(data[1]))
                 {
                     case 1:
-                        type = Objects.landVehicles[vehicleType];
+                        model = Objects.landVehicles[vehicleIndex];
                         break;
                     case 2:
-                        type = Objects.planes[vehicleType];
+                        model = Objects.planes[vehicleIndex];
                         break;
                     case 3:
-                        type = Objects.helicopters[vehicleType];
+                        model = Objects.helicopters[vehicleIndex];
                         break;
                     case 4:
-                        type = Objects.boats[vehicleType];
+                        model = Objects.boats[vehicleIndex];
                         break;
                     case 5:
-                        type = Objects.specialVehicles[vehicleType];
+                        model = Objects.specialVehicles[vehicleIndex];
                         break;
                 }
-                uint hash = (uint)API.GetHashKey(type);
+                uint hash = (uint)API.GetHashKey(model);
                 Spawner.SpawnVehicle(hash, pos, Game.PlayerPed.Heading, Main.cb);
                 API.SetNuiFocus(true, true);
             }
@@ -203,20 +199,17 @@ namespace warMod
             }
             else if (data[0] == "item")
             {
-                int inventory = Convert.ToInt32(data[1]);
-                switch (inventory)
+                int item = Convert.ToInt32(data[1]);
+                switch (item)
                 {
                     case 0:
-                        MedKit obj1 = new MedKit(100);
-                        Main.inventory.medkits.Add(obj1);
+                        Main.inventory.medkits.Add(new MedKit(100));
                         break;
                     case 1:
-                        Armour obj2 = new Armour();
-                        Main.inventory.armours.Add(obj2);
+                        Main.inventory.armours.Add(new Armour());
                         break;
                     case 2:
-                        NightVision obj3 = new NightVision();
-                        Main.inventory.nightvisions.Add(obj3);
+                        Main.inventory.nightvisions.Add(new NightVision());
                         break;
                 }
                 SendInventory();

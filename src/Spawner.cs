@@ -68,19 +68,19 @@ namespace warMod
             await Delay(0);
         }
 
-        public static async void SpawnObject(string hash, Vector3 position)
+        public static async void SpawnObject(string model, Vector3 position)
         {
-            int _hash = API.GetHashKey(hash);
+            int hash = API.GetHashKey(model);
 
-            API.RequestModel((uint)_hash);
+            API.RequestModel((uint)hash);
 
             // Wait until the object model is loaded
-            while (!API.HasModelLoaded((uint)_hash))
+            while (!API.HasModelLoaded((uint)hash))
             {
                 await Delay(1);
             }
 
-            int obj = API.CreateObject(_hash, position.X, position.Y, position.Z, true, true, false);
+            API.CreateObject(hash, position.X, position.Y, position.Z, true, true, false);
 
             await Delay(0);
         }

@@ -11,7 +11,6 @@ namespace warMod
         {
             int vehicle = -1;
             int handle = API.FindFirstVehicle(ref vehicle);
-            int player = API.GetPlayerPed(-1);
 
             do
             {

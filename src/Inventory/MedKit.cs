@@ -6,9 +6,9 @@ namespace warMod
     public class MedKit
     {
         public int HealingAmount { get; set; }
-        public MedKit(int HealingAmount)
+        public MedKit(int healingAmount)
         {
-            this.HealingAmount = HealingAmount;
+            HealingAmount = healingAmount;
         }
         public void Consume()
         {
